@@ -55,8 +55,7 @@ namespace Ixtelin.GamerAIOGenerator
         void GenerateAIOPackage(object sender, CreateInstallerEventArgs e)
         {
             var fileDialog = new SaveFileDialog();
-            // This passes the enum name as text rather than a resolved folder path.
-            fileDialog.InitialDirectory = Convert.ToString(Environment.SpecialFolder.Personal);
+            fileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             fileDialog.Filter = "Exe File|*.exe";
             fileDialog.FilterIndex = 1;
             fileDialog.FileName = RzUtils.GetDatetimeFilename();

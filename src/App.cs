@@ -41,6 +41,12 @@ namespace Ixtelin.GamerAIOGenerator
         }
         private App() {}
 
+        [STAThread]
+        public static void Main()
+        {
+            App.Instance.Run();
+        }
+
         protected System.Threading.Mutex SingleInstanceMutex;
 
         /// <summary>
