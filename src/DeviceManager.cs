@@ -162,6 +162,7 @@ namespace Ixtelin.GamerAIOGenerator
                     this.rzDeviceManager.DeviceChange -= OnRzDeviceChange;
                     this.rzDeviceManager.Dispose();
                     this.rzDeviceManager = null;
+                    this.activeDevices.Clear();
 
                     RzLog.Instance.Debug("[{0}] - {1} : IxtelinDeviceManager stop", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name);
                 }

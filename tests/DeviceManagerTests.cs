@@ -22,6 +22,8 @@ namespace Ixtelin.GamerAIOGenerator.Tests
                 "5426 999 0",
             });
             Environment.SetEnvironmentVariable("IXTELIN_DEVICES", deviceFile);
+            // A restart enumerates again and must not list each device twice.
+            DeviceManager.Instance.Start();
 
             var devices = DeviceManager.Instance.GetConnectedDeviceNames();
 
