@@ -112,6 +112,7 @@ namespace Ixtelin.GamerAIOGenerator
                     catch (System.Exception ex)
                     {
                         RzLog.Instance.Debug("[{0}] - {1} : {2}", MethodBase.GetCurrentMethod().DeclaringType, MethodBase.GetCurrentMethod().Name, ex);
+                        OnAIOCreationCompletion(AIOCreationStatus.Failed_Unknown);
                     }
 
                 }));
