@@ -99,7 +99,7 @@ namespace Ixtelin.GamerAIOGenerator
         {
             try
             {
-                this.Dispatcher.BeginInvoke((System.Delegate)new System.Action(() =>
+                this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     if (this.SingleInstanceMutex != null)
                     {
@@ -121,7 +121,7 @@ namespace Ixtelin.GamerAIOGenerator
 
         /// <summary>
         /// Order matters: the mutex is released first, the process then gains the shutdown
-        /// privilege, asks Windows to reboot, and finally exits. Nothing in the shown code calls
+        /// privilege, asks Windows to reboot, and finally exits. Nothing in this program calls
         /// this method.
         /// </summary>
         void OnRestartSystem()
