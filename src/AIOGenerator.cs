@@ -48,8 +48,7 @@ namespace Ixtelin.GamerAIOGenerator
 
         public void ShowCreateWindow(Point p)
         {
-            var x = new ShowCreateWindowEventArgs(p, DeviceManager.Instance.GetConnectedDeviceNames());
-            RzGamerAIOUI.Instance.ShowCreateWindow(null, x);
+            RzGamerAIOUI.Instance.ShowCreateWindow(null, new ShowCreateWindowEventArgs(p, DeviceManager.Instance.GetConnectedDeviceNames()));
         }
 
         void GenerateAIOPackage(object sender, CreateInstallerEventArgs e)
@@ -67,7 +66,7 @@ namespace Ixtelin.GamerAIOGenerator
                 // through OnAIOCreationCompletion.
                 var oThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart((object o) =>
                 {
-                    /// Update UI to progress bar
+                    // Update UI to progress bar
                     UiManager.Instance.ShowCreationProgressbar(this, new EventArgs());
 
                     try
